@@ -1,0 +1,142 @@
+// The start does the engine's part: it builds the scene and plays it from typed lines.
+using System;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class Game
+{
+  public static void Build()
+  {
+    Engine.Reset();
+    var ui = New();
+    ui.AddComponent<RectTransform>().rect.width = 800;
+    var uiManager = ui.AddComponent<UIManager>();
+    (uiManager.commandsListPanel = New(ui)).AddComponent<RectTransform>();
+    var prefabs = New();
+    prefabs.SetActive(false);
+    uiManager.commandWeaponPrefab = Order(prefabs);
+    uiManager.commandShieldsPrefab = Order(prefabs);
+
+    var spaceIndicator = uiManager.spaceIndicator = New(ui);
+    var spaceBar = spaceIndicator.AddComponent<SpaceBarAnimator>();
+    spaceIndicator.AddComponent<Image>().sprite = spaceBar.spacebarDefault = Art<Sprite>("spacebar");
+    spaceBar.spacebarDown = Art<Sprite>("spacebar-down");
+    spaceBar.secondsPerFrame = 0.25f;
+    spaceIndicator.SetActive(false);
+
+    var intro = New(ui);
+    typeof(TextWriter).GetField("waitSeconds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(intro.AddComponent<TextWriter>(), 2f);
+    New(intro).AddComponent<TextMeshProUGUI>();
+
+    uiManager.enemiesContainer = New();
+    for (var i = 0; i < 5; i++)
+      New(uiManager.enemiesContainer);
+
+    var player = New().AddComponent<PlayerControl>();
+    player.gameObject.AddComponent<Collider>().radius = 0.5f;
+    player.gameObject.AddComponent<Animator>();
+    var camera = New().AddComponent<ThirdPersonCamera>();
+    camera.gameObject.AddComponent<Camera>();
+    (camera.lookAt, camera.player) = (player.transform, player);
+
+    var ship = uiManager.ship = New().AddComponent<Ship>();
+    ship.uiManager = uiManager;
+    ship.systems = new ShipSystem[5];
+    var markers = new[] { Art<Sprite>("marker"), Art<Sprite>("marker-danger"), Art<Sprite>("marker-destroyed") };
+    for (var i = 0; i < 5; i++)
+    {
+      var system = ship.systems[i] = New(null, 6 * i - 9).AddComponent<ShipSystem>();
+      system.gameObject.AddComponent<Collider>().radius = 1.5f;
+      (system.systemId, system.uiManager, system.playerControl) = (i, uiManager, player);
+      var marker = New(ui);
+      marker.AddComponent<Image>().sprite = markers[0];
+      (system.minimapElement = marker.AddComponent<MinimapElement>()).statusSprites = markers;
+      var light = New(system.gameObject);
+      (system.lightManager = light.AddComponent<LightManager>()).roomLight = light.AddComponent<Light>();
+      system.lightManager.roomLight.color = new Color(1, 1, 1);
+      system.brokenProps = New(system.gameObject);
+      if (i > 1)
+      {
+        (system.systemType, system.repairPart) = (SystemType.Shields, PartType.PowerCell);
+        New(system.shieldCore = New(system.gameObject)).AddComponent<ParticleSystem>();
+      }
+    }
+
+    for (var i = 0; i < 2; i++)
+    {
+      var part = New(null, 36 * i - 15);
+      part.AddComponent<Part>().partType = (PartType)i;
+      part.AddComponent<Collider>().radius = 0.5f;
+    }
+
+    var audioManager = New().AddComponent<AudioManager>();
+    audioManager.gameObject.AddComponent<AudioSource>();
+    (audioManager.loseLifeClip, audioManager.destroyEnemyClip) = (Art<AudioClip>("lose-life"), Art<AudioClip>("destroy-enemy"));
+
+    var winManager = New().AddComponent<WinManager>();
+    winManager.gameObject.tag = "WinLoseManager";
+    (winManager.winScreen, winManager.loseScreen) = (Screen(ui, "YOU WIN"), Screen(ui, "YOU LOSE"));
+  }
+
+  static GameObject New(GameObject parent = null, float x = 0)
+  {
+    var obj = new GameObject();
+    obj.transform.parent = parent?.transform;
+    obj.transform.localPosition = new Vector3(x, 0, 0);
+    return obj;
+  }
+
+  static GameObject Order(GameObject parent)
+  {
+    var order = New(parent);
+    order.AddComponent<Command>();
+    New(order).AddComponent<Image>();
+    return order;
+  }
+
+  static GameObject Screen(GameObject parent, string text)
+  {
+    var screen = New(parent);
+    screen.AddComponent<TextMeshProUGUI>().text = text;
+    screen.SetActive(false);
+    return screen;
+  }
+
+  static T Art<T>(string name) where T : Object, new() => new T { name = name };
+
+  // Space counts as pressed on the first frame only.
+  public static void Play(int frames, params string[] keys)
+  {
+    Input.held = keys.ToHashSet();
+    for (var i = 0; i < frames; i++)
+    {
+      Input.down = i == 0 ? Input.held : new string[0].ToHashSet();
+      Engine.Frame(0.02f);
+    }
+  }
+
+  static void Main()
+  {
+    Build();
+    for (string line; (line = Console.ReadLine()) != null;)
+    {
+      var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+      Play(int.TryParse(words.LastOrDefault(), out var frames) ? frames : 1, words);
+      var ui = Object.FindObjectOfType<UIManager>();
+      var player = ui.ship.systems[0].playerControl;
+      foreach (var text in Object.FindObjectsOfType<TextMeshProUGUI>())
+        Console.WriteLine(text.text);
+      foreach (var order in Object.FindObjectsOfType<Command>())
+        Console.WriteLine($"order {order.Type} x={order.transform.localPosition.x:F0} time {order.Timeout:F1}");
+      if (ui.spaceIndicator.activeInHierarchy)
+        Console.WriteLine(ui.spaceIndicator.GetComponent<Image>().sprite.name);
+      foreach (var s in ui.ship.systems)
+        Console.WriteLine($"{s.systemType} {s.systemId} at x={s.transform.position.x}: {s.SystemState}, {s.minimapElement.GetComponent<Image>().sprite.name}, {s.lightManager.roomLight.color}");
+      Console.WriteLine($"player {player.transform.position} {player.CarriedPart?.partType}, camera {Object.FindObjectOfType<Camera>().transform.position}, enemies {ui.enemiesContainer.transform.childCount}, lives {ui.life}");
+    }
+  }
+}

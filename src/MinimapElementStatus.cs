@@ -1,0 +1,6 @@
+public enum MinimapElementStatus
+{
+  Normal,
+  Danger,
+  Destroyed
+}

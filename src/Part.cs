@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Part : MonoBehaviour
+{
+  public PartType partType;
+}

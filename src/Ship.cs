@@ -1,0 +1,36 @@
+using System.Linq;
+using UnityEngine;
+
+public class Ship : MonoBehaviour
+{
+  public ShipSystem[] systems;
+  public UIManager uiManager;
+  public float breakInterval = 8f;
+  public float commandTimeout = 30f;
+
+  private readonly System.Random _rand = new System.Random();
+  float _timeSinceBreak;
+
+  void Update()
+  {
+    _timeSinceBreak += Time.deltaTime;
+    if (_timeSinceBreak < breakInterval)
+    {
+      return;
+    }
+    _timeSinceBreak = 0;
+
+    var functional = systems.Where(system => system.SystemState == SystemState.Functional).ToArray();
+    if (functional.Length > 0)
+    {
+      var system = functional[_rand.Next(functional.Length)];
+      system.Break();
+      uiManager.AddCommand(system.systemId, system.systemType, system.repairPart, commandTimeout);
+    }
+  }
+
+  public void DisableSystem(int systemId, SystemType type)
+  {
+    systems.First(system => system.systemId == systemId && system.systemType == type).Disable();
+  }
+}

@@ -1,0 +1,6 @@
+public enum SystemState
+{
+  Functional,
+  Broken,
+  Disabled
+}

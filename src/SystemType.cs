@@ -1,0 +1,5 @@
+public enum SystemType
+{
+  Weapons,
+  Shields
+}
