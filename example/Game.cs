@@ -1,4 +1,4 @@
-// The start does the engine's part: it builds the scene and plays it from typed lines.
+// The start, in the engine's place: builds the scene and plays it from typed lines.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -16,17 +16,14 @@ public static class Game
     ui.AddComponent<RectTransform>().rect.width = 800;
     var uiManager = ui.AddComponent<UIManager>();
     (uiManager.commandsListPanel = New(ui)).AddComponent<RectTransform>();
-    var prefabs = New();
-    prefabs.SetActive(false);
-    uiManager.commandWeaponPrefab = Order(prefabs);
-    uiManager.commandShieldsPrefab = Order(prefabs);
+    uiManager.commandWeaponPrefab = Order();
+    uiManager.commandShieldsPrefab = Order();
 
-    var spaceIndicator = uiManager.spaceIndicator = New(ui);
+    var spaceIndicator = uiManager.spaceIndicator = New(ui, 0, false);
     var spaceBar = spaceIndicator.AddComponent<SpaceBarAnimator>();
     spaceIndicator.AddComponent<Image>().sprite = spaceBar.spacebarDefault = Art<Sprite>("spacebar");
     spaceBar.spacebarDown = Art<Sprite>("spacebar-down");
     spaceBar.secondsPerFrame = 0.25f;
-    spaceIndicator.SetActive(false);
 
     var intro = New(ui);
     typeof(TextWriter).GetField("waitSeconds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(intro.AddComponent<TextWriter>(), 2f);
@@ -37,16 +34,14 @@ public static class Game
       New(uiManager.enemiesContainer);
 
     var player = New().AddComponent<PlayerControl>();
-    player.gameObject.AddComponent<Collider>().radius = 0.5f;
+    player.gameObject.AddComponent<Collider>();
     player.gameObject.AddComponent<Animator>();
     var camera = New().AddComponent<ThirdPersonCamera>();
-    camera.gameObject.AddComponent<Camera>();
     (camera.lookAt, camera.player) = (player.transform, player);
 
     var ship = uiManager.ship = New().AddComponent<Ship>();
-    ship.uiManager = uiManager;
-    ship.systems = new ShipSystem[5];
-    var markers = new[] { Art<Sprite>("marker"), Art<Sprite>("marker-danger"), Art<Sprite>("marker-destroyed") };
+    (ship.uiManager, ship.systems) = (uiManager, new ShipSystem[5]);
+    var markers = Enum.GetNames<MinimapElementStatus>().Select(Art<Sprite>).ToArray();
     for (var i = 0; i < 5; i++)
     {
       var system = ship.systems[i] = New(null, 6 * i - 9).AddComponent<ShipSystem>();
@@ -57,7 +52,6 @@ public static class Game
       (system.minimapElement = marker.AddComponent<MinimapElement>()).statusSprites = markers;
       var light = New(system.gameObject);
       (system.lightManager = light.AddComponent<LightManager>()).roomLight = light.AddComponent<Light>();
-      system.lightManager.roomLight.color = new Color(1, 1, 1);
       system.brokenProps = New(system.gameObject);
       if (i > 1)
       {
@@ -70,7 +64,7 @@ public static class Game
     {
       var part = New(null, 36 * i - 15);
       part.AddComponent<Part>().partType = (PartType)i;
-      part.AddComponent<Collider>().radius = 0.5f;
+      part.AddComponent<Collider>();
     }
 
     var audioManager = New().AddComponent<AudioManager>();
@@ -79,43 +73,36 @@ public static class Game
 
     var winManager = New().AddComponent<WinManager>();
     winManager.gameObject.tag = "WinLoseManager";
-    (winManager.winScreen, winManager.loseScreen) = (Screen(ui, "YOU WIN"), Screen(ui, "YOU LOSE"));
+    (winManager.winScreen = New(ui, 0, false)).AddComponent<TextMeshProUGUI>().text = "YOU WIN";
+    (winManager.loseScreen = New(ui, 0, false)).AddComponent<TextMeshProUGUI>().text = "YOU LOSE";
   }
 
-  static GameObject New(GameObject parent = null, float x = 0)
+  static GameObject New(GameObject parent = null, float x = 0, bool active = true)
   {
     var obj = new GameObject();
+    obj.SetActive(active);
     obj.transform.parent = parent?.transform;
     obj.transform.localPosition = new Vector3(x, 0, 0);
     return obj;
   }
 
-  static GameObject Order(GameObject parent)
+  static GameObject Order()
   {
-    var order = New(parent);
+    var order = New(null, 0, false);
     order.AddComponent<Command>();
     New(order).AddComponent<Image>();
     return order;
   }
 
-  static GameObject Screen(GameObject parent, string text)
-  {
-    var screen = New(parent);
-    screen.AddComponent<TextMeshProUGUI>().text = text;
-    screen.SetActive(false);
-    return screen;
-  }
-
   static T Art<T>(string name) where T : Object, new() => new T { name = name };
 
-  // Space counts as pressed on the first frame only.
   public static void Play(int frames, params string[] keys)
   {
-    Input.held = keys.ToHashSet();
+    (Input.held, Time.deltaTime) = (keys.ToHashSet(), 0.02f);
     for (var i = 0; i < frames; i++)
     {
-      Input.down = i == 0 ? Input.held : new string[0].ToHashSet();
-      Engine.Frame(0.02f);
+      Input.down = i == 0 ? Input.held : new();
+      Engine.Frame();
     }
   }
 
@@ -135,8 +122,8 @@ public static class Game
       if (ui.spaceIndicator.activeInHierarchy)
         Console.WriteLine(ui.spaceIndicator.GetComponent<Image>().sprite.name);
       foreach (var s in ui.ship.systems)
-        Console.WriteLine($"{s.systemType} {s.systemId} at x={s.transform.position.x}: {s.SystemState}, {s.minimapElement.GetComponent<Image>().sprite.name}, {s.lightManager.roomLight.color}");
-      Console.WriteLine($"player {player.transform.position} {player.CarriedPart?.partType}, camera {Object.FindObjectOfType<Camera>().transform.position}, enemies {ui.enemiesContainer.transform.childCount}, lives {ui.life}");
+        Console.WriteLine($"{s.systemType} {s.systemId}: {s.SystemState}, {s.minimapElement.GetComponent<Image>().sprite.name}, {s.lightManager.roomLight.color}");
+      Console.WriteLine($"player {player.transform.position} {player.CarriedPart?.partType}, camera {Object.FindObjectOfType<ThirdPersonCamera>().transform.position}, enemies {ui.enemiesContainer.transform.childCount}, lives {ui.life}");
     }
   }
 }

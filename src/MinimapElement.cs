@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class MinimapElement : MonoBehaviour
 {
-  // One sprite per MinimapElementStatus, in its order.
+  // One per MinimapElementStatus, in its order.
   public Sprite[] statusSprites;
 
   public void SetStatus(MinimapElementStatus status)

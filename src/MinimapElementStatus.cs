@@ -1,6 +1,1 @@
-public enum MinimapElementStatus
-{
-  Normal,
-  Danger,
-  Destroyed
-}
+public enum MinimapElementStatus { Normal, Danger, Destroyed }

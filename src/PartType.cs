@@ -1,5 +1,1 @@
-public enum PartType
-{
-  Circuit,
-  PowerCell
-}
+public enum PartType { Circuit, PowerCell }

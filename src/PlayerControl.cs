@@ -8,8 +8,7 @@ public class PlayerControl : MonoBehaviour
 
   void Update()
   {
-    var move = new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical"));
-    transform.position += move * speed * Time.deltaTime;
+    transform.position += new Vector3(Input.GetAxis("Horizontal"), 0, Input.GetAxis("Vertical")) * speed * Time.deltaTime;
   }
 
   void OnTriggerEnter(Collider collider)

@@ -20,10 +20,9 @@ public class Ship : MonoBehaviour
     }
     _timeSinceBreak = 0;
 
-    var functional = systems.Where(system => system.SystemState == SystemState.Functional).ToArray();
-    if (functional.Length > 0)
+    var system = systems.Where(s => s.SystemState == SystemState.Functional).OrderBy(_ => _rand.Next()).FirstOrDefault();
+    if (system)
     {
-      var system = functional[_rand.Next(functional.Length)];
       system.Break();
       uiManager.AddCommand(system.systemId, system.systemType, system.repairPart, commandTimeout);
     }

@@ -1,6 +1,1 @@
-public enum SystemState
-{
-  Functional,
-  Broken,
-  Disabled
-}
+public enum SystemState { Functional, Broken, Disabled }

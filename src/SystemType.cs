@@ -1,5 +1,1 @@
-public enum SystemType
-{
-  Weapons,
-  Shields
-}
+public enum SystemType { Weapons, Shields }

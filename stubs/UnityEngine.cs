@@ -151,7 +151,7 @@ public class Sprite : Object { }
 public class AudioClip : Object { }
 public class SerializeField : Attribute { }
 
-public class Collider : Component { public float radius; }
+public class Collider : Component { public float radius = 0.5f; }
 public class Light : Component { public Color color; }
 
 public class Animator : Component
@@ -175,7 +175,7 @@ public static class Time
 
 public static class Input
 {
-  public static ISet<string> held = new HashSet<string>(), down = held;
+  public static HashSet<string> held = new(), down = held;
   public static bool GetKeyDown(string key) => down.Contains(key);
   public static float GetAxis(string axis) => axis == "Horizontal" ? Key("d") - Key("a") : Key("w") - Key("s");
   static int Key(string key) => held.Contains(key) ? 1 : 0;
@@ -205,38 +205,34 @@ public static class Engine
       _routines.Add((routine, Time.time + ((routine.Current as WaitForSeconds)?.seconds ?? 0)));
   }
 
-  public static void Frame(float deltaTime)
+  public static void Frame()
   {
-    Time.deltaTime = deltaTime;
-    Time.time += deltaTime;
+    Time.time += Time.deltaTime;
     var behaviours = Object.FindObjectsOfType<MonoBehaviour>();
-    foreach (var b in behaviours.Where(b => !b.started))
-    {
-      b.started = true;
-      Send(b, "Start");
-    }
+    Send(behaviours.Where(b => !b.started).ToList(), "Start");
+    Array.ForEach(behaviours, b => b.started = true);
     var colliders = Object.FindObjectsOfType<Collider>();
     foreach (var a in colliders)
       foreach (var b in colliders.Where(b => b != a))
       {
         var near = (a.transform.position - b.transform.position).magnitude < a.radius + b.radius;
         if (near ? _touching.Add((a, b)) : _touching.Remove((a, b)))
-          foreach (var m in a.gameObject.components.OfType<MonoBehaviour>())
-            Send(m, near ? "OnTriggerEnter" : "OnTriggerExit", b);
+          Send(a.gameObject.components.OfType<MonoBehaviour>(), near ? "OnTriggerEnter" : "OnTriggerExit", b);
       }
-    foreach (var b in behaviours)
-      Send(b, "Update");
+    Send(behaviours, "Update");
     foreach (var r in _routines.Where(r => r.at <= Time.time).ToList())
     {
       _routines.Remove(r);
       Step(r.routine);
     }
-    foreach (var b in behaviours)
-      Send(b, "LateUpdate");
+    Send(behaviours, "LateUpdate");
     doomed.ForEach(g => g.dead = true);
     doomed.Clear();
   }
 
-  static void Send(MonoBehaviour b, string message, params object[] args) =>
-    b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, args);
+  static void Send(IEnumerable<MonoBehaviour> to, string message, params object[] args)
+  {
+    foreach (var b in to)
+      b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, args);
+  }
 }

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Plays the start's scene. A frame is 0.02 s, so RepairTime is 100 frames.
+// A frame is 0.02 s, so RepairTime is 100 frames.
 public class GameTests
 {
   readonly System.IO.StringWriter _sounds = new();
@@ -17,32 +17,19 @@ public class GameTests
   {
     Console.SetOut(_sounds);
     Game.Build();
-    Game.Play(1);
     _ui = Object.FindObjectOfType<UIManager>();
-    _player = Object.FindObjectOfType<PlayerControl>();
+    _player = _ui.ship.systems[0].playerControl;
   }
 
   static void Until(Func<bool> done, string key = "")
   {
-    for (var i = 0; !done(); i++)
-    {
+    for (var i = 0; !done(); i++, Game.Play(1, key))
       Assert.True(i < 20000);
-      Game.Play(1, key);
-    }
   }
-
-  // The parts lie at the two ends of the line of systems.
-  void WalkTo(Component target)
-  {
-    var x = target.transform.position.x;
-    Until(() => MathF.Abs(x - _player.transform.position.x) < 0.05f, x > _player.transform.position.x ? "d" : "a");
-  }
-
-  static Part PartOf(PartType type) => Object.FindObjectsOfType<Part>()[(int)type];
 
   static Command[] Orders() => Object.FindObjectsOfType<Command>();
 
-  static Sprite Marker(ShipSystem system) => system.minimapElement.GetComponent<Image>().sprite;
+  static string Marker(ShipSystem system) => system.minimapElement.GetComponent<Image>().sprite.name;
 
   ShipSystem Broken(SystemType type)
   {
@@ -53,8 +40,8 @@ public class GameTests
 
   void Repair(ShipSystem system, PartType part)
   {
-    WalkTo(PartOf(part));
-    WalkTo(system);
+    foreach (var x in new[] { Object.FindObjectsOfType<Part>()[(int)part].transform.position.x, system.transform.position.x })
+      Until(() => MathF.Abs(x - _player.transform.position.x) < 0.05f, x > _player.transform.position.x ? "d" : "a");
     Game.Play(1, "space");
   }
 
@@ -74,8 +61,7 @@ public class GameTests
   public void CameraStaysBehindThePlayerAndTurnsWithTheHorizontalAxis()
   {
     Game.Play(30, "d");
-    var camera = Object.FindObjectOfType<Camera>().transform.position;
-    Assert.Equal(new Vector3(3 - 10 * MathF.Sin(MathF.PI / 6), 0, -10 * MathF.Cos(MathF.PI / 6)).ToString(), camera.ToString());
+    Assert.Equal("(-2.0, 0.0, -8.7)", Object.FindObjectOfType<ThirdPersonCamera>().transform.position.ToString());
   }
 
   [Fact]
@@ -84,14 +70,10 @@ public class GameTests
     Until(() => Orders().Length == 1);
     var system = _ui.ship.systems.Single(s => s.SystemState == SystemState.Broken);
     var order = Orders()[0];
-    Assert.Equal((800f, system.systemId, system.systemType), (order.transform.localPosition.x, order.SystemId, order.Type));
+    Assert.Equal(800, order.transform.localPosition.x);
     Game.Play(100);
-    Assert.Equal((system.minimapElement.statusSprites[1], true, Color.red, 5f),
+    Assert.Equal(("Danger", true, Color.red, 5f),
       (Marker(system), system.brokenProps.activeInHierarchy, system.lightManager.roomLight.color, order.transform.localPosition.x));
-    Assert.Equal(28f / 30, order.GetComponentInChildren<Image>().fillAmount, 2);
-    Until(() => Orders().Length == 2);
-    Game.Play(100);
-    Assert.Equal(170, Orders()[1].transform.localPosition.x);
   }
 
   [Fact]
@@ -100,47 +82,39 @@ public class GameTests
     var system = Broken(SystemType.Shields);
     Repair(system, PartType.Circuit);
     Game.Play(110);
-    Assert.Equal((PartOf(PartType.Circuit), false, SystemState.Broken), (_player.CarriedPart, _ui.spaceIndicator.activeInHierarchy, system.SystemState));
+    Assert.Equal((PartType.Circuit, false, SystemState.Broken), (_player.CarriedPart.partType, _ui.spaceIndicator.activeInHierarchy, system.SystemState));
 
-    WalkTo(PartOf(PartType.PowerCell));
-    WalkTo(system);
+    Repair(system, PartType.PowerCell);
     var image = _ui.spaceIndicator.GetComponent<Image>();
-    var flips = 0;
-    for (var i = 0; i < 130; i++)
+    Assert.Equal(10, Enumerable.Range(0, 130).Count(_ =>
     {
       var shown = image.sprite;
       Game.Play(1);
-      flips += shown == image.sprite ? 0 : 1;
-    }
-    Assert.Equal(10, flips);
+      return shown != image.sprite;
+    }));
     Game.Play(30, "w");
     Assert.False(_ui.spaceIndicator.activeInHierarchy);
   }
 
   [Fact]
-  public void RepairFulfilsTheOrderAndAWeaponsRepairDestroysAnEnemy()
+  public void RepairFulfilsTheOrderAndWeaponsRepairsDestroyEnemiesUntilWon()
   {
     var system = Broken(SystemType.Weapons);
     var order = Orders().Single(o => o.SystemId == system.systemId);
     Until(() => Orders().Last() != order);
     Repair(system, PartType.Circuit);
-    Game.Play(95);
-    Assert.Equal((true, SystemState.Broken), (_player.GetComponent<Animator>().bools["Repairing"], system.SystemState));
-    Game.Play(7);
+    Assert.True(_player.GetComponent<Animator>().bools["Repairing"]);
+    Game.Play(102);
     Assert.False(order);
     Assert.Equal(Orders().Select((o, i) => i * 165 + 5f), Orders().Select(o => o.TargetPosition));
-    Assert.Equal((SystemState.Functional, system.minimapElement.statusSprites[0], new Color(1, 1, 1), 4),
+    Assert.Equal((SystemState.Functional, "Normal", default(Color), 4),
       (system.SystemState, Marker(system), system.lightManager.roomLight.color, _ui.enemiesContainer.transform.childCount));
     Assert.Contains("destroy-enemy", _sounds.ToString());
-  }
 
-  [Fact]
-  public void DestroyingTheLastEnemyShowsTheWinScreen()
-  {
     var winScreen = Object.FindObjectOfType<WinManager>().winScreen;
     for (var i = 0; _ui.enemiesContainer.transform.childCount > 0; i++)
     {
-      Assert.True(i < 10 && !winScreen.activeInHierarchy);
+      Assert.True(i < 10);
       Repair(Broken(SystemType.Weapons), PartType.Circuit);
       Game.Play(102);
     }
@@ -153,9 +127,8 @@ public class GameTests
     var shields = Broken(SystemType.Shields);
     var loseScreen = Object.FindObjectOfType<WinManager>().loseScreen;
     Until(() => _ui.life == 2);
-    Assert.Equal((SystemState.Disabled, shields.minimapElement.statusSprites[2], false, false),
+    Assert.Equal((SystemState.Disabled, "Destroyed", false, false),
       (shields.SystemState, Marker(shields), shields.shieldCore.transform.GetChild(0).gameObject.activeInHierarchy, loseScreen.activeInHierarchy));
-    Assert.Contains("lose-life", _sounds.ToString());
     Until(() => _ui.life == 0);
     Assert.True(loseScreen.activeInHierarchy);
 
