@@ -37,7 +37,7 @@ public static class Game
     player.gameObject.AddComponent<Collider>();
     player.gameObject.AddComponent<Animator>();
     var camera = New().AddComponent<ThirdPersonCamera>();
-    (camera.lookAt, camera.player) = (player.transform, player);
+    camera.lookAt = player.transform;
 
     var ship = uiManager.ship = New().AddComponent<Ship>();
     (ship.uiManager, ship.systems) = (uiManager, new ShipSystem[5]);

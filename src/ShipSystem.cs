@@ -116,6 +116,7 @@ public class ShipSystem : MonoBehaviour
   /// </summary>
   public void Disable()
   {
+    _timeToRepairCompletion = 0;
     if (systemType == SystemType.Shields)
     {
       SystemState = SystemState.Disabled;

@@ -24,7 +24,6 @@ public class Object
   public static GameObject Instantiate(GameObject original, Transform parent)
   {
     var copy = new GameObject();
-    copy.transform.localPosition = original.transform.localPosition;
     copy.transform.parent = parent;
     foreach (var c in original.components.Skip(1))
       copy.Add((Component)c.MemberwiseClone());

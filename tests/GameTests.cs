@@ -126,7 +126,9 @@ public class GameTests
   {
     var shields = Broken(SystemType.Shields);
     var loseScreen = Object.FindObjectOfType<WinManager>().loseScreen;
-    Until(() => _ui.life == 2);
+    Repair(shields, PartType.PowerCell);
+    Until(() => _ui.life == 2, "space");
+    Game.Play(100);
     Assert.Equal((SystemState.Disabled, "Destroyed", false, false),
       (shields.SystemState, Marker(shields), shields.shieldCore.transform.GetChild(0).gameObject.activeInHierarchy, loseScreen.activeInHierarchy));
     Until(() => _ui.life == 0);
