@@ -26,8 +26,7 @@ public class UIManager : MonoBehaviour
   {
     commandsList = new List<Command>();
 
-    var rect = gameObject.GetComponent<RectTransform>().rect;
-    var width = rect.width;
+    var width = gameObject.GetComponent<RectTransform>().rect.width;
 
     commandsListPanel.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
   }
@@ -72,8 +71,7 @@ public class UIManager : MonoBehaviour
     }
     
     var pos = prefab.transform.localPosition;
-    var rect = gameObject.GetComponent<RectTransform>().rect;
-    var width = rect.width;
+    var width = gameObject.GetComponent<RectTransform>().rect.width;
 
     // A new entry starts at the panel's right edge, x = width.
     pos.x = width;
