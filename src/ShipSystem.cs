@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debug = System.Diagnostics.Debug;
 
 /// <summary>
 /// A repairable station. Break marks it broken. A matching part plus a space press in range starts
